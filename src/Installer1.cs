@@ -51,11 +51,11 @@ namespace ConfigSetting
             base.Install(stateSaver);
 
             //***** 變更 IPC_30.set *****
-            String IPC30 = String.Empty;
-            IPC30 = Context.Parameters["targetdir"];
+            String targetDir = String.Empty;
+            targetDir = Context.Parameters["targetdir"];
             // targetdir must end with a path separator, because it is joined to the relative path
             // by plain concatenation.
-            string szPath = IPC30 + IPC30Set;
+            string szPath = targetDir + IPC30Set;
 
             string szSection, szKey, szVal;
 
@@ -84,9 +84,9 @@ namespace ConfigSetting
             base.Uninstall(savedState);
 
             //***** 變更 IPC_30.set *****
-            String IPC30 = String.Empty;
-            IPC30 = Context.Parameters["targetdir"];
-            string szPath = IPC30 + IPC30Set;
+            String targetDir = String.Empty;
+            targetDir = Context.Parameters["targetdir"];
+            string szPath = targetDir + IPC30Set;
 
             string szSection, szKey, szVal;
 
@@ -114,10 +114,10 @@ namespace ConfigSetting
         private void OverWriteIOModlistCSV()
         {
             string IOcsv, src;
-            String IPC30 = String.Empty;
-            IPC30 = Context.Parameters["targetdir"];
-            src = IPC30 + "tempFile";
-            IOcsv = IPC30 + IOModlist;
+            String targetDir = String.Empty;
+            targetDir = Context.Parameters["targetdir"];
+            src = targetDir + "tempFile";
+            IOcsv = targetDir + IOModlist;
             FileStream fs = new FileStream(src, FileMode.Create);
             StreamWriter sw = new StreamWriter(fs);
             // The first line of the list is left blank, and the module entries follow it.
@@ -138,10 +138,10 @@ namespace ConfigSetting
         private void ResetIOModlistCSV()
         {
             string IOcsv, src;
-            String IPC30 = String.Empty;
-            IPC30 = Context.Parameters["targetdir"];
-            src = IPC30 + "tempFile";
-            IOcsv = IPC30 + IOModlist;
+            String targetDir = String.Empty;
+            targetDir = Context.Parameters["targetdir"];
+            src = targetDir + "tempFile";
+            IOcsv = targetDir + IOModlist;
             FileStream fs = new FileStream(src, FileMode.Create);
             StreamWriter sw = new StreamWriter(fs);
             // The reset list still holds one blank line; it is not a zero-byte file.
