@@ -51,8 +51,7 @@ namespace ConfigSetting
             base.Install(stateSaver);
 
             //***** 變更 IPC_30.set *****
-            String targetDir = String.Empty;
-            targetDir = Context.Parameters["targetdir"];
+            String targetDir = Context.Parameters["targetdir"];
             // targetdir must end with a path separator, because it is joined to the relative path
             // by plain concatenation.
             string szPath = targetDir + IPC30Set;
@@ -84,8 +83,7 @@ namespace ConfigSetting
             base.Uninstall(savedState);
 
             //***** 變更 IPC_30.set *****
-            String targetDir = String.Empty;
-            targetDir = Context.Parameters["targetdir"];
+            String targetDir = Context.Parameters["targetdir"];
             string szPath = targetDir + IPC30Set;
 
             string szSection, szKey, szVal;
@@ -114,8 +112,7 @@ namespace ConfigSetting
         private void OverWriteIOModlistCSV()
         {
             string IOcsv, src;
-            String targetDir = String.Empty;
-            targetDir = Context.Parameters["targetdir"];
+            String targetDir = Context.Parameters["targetdir"];
             src = targetDir + "tempFile";
             IOcsv = targetDir + IOModlist;
             FileStream fs = new FileStream(src, FileMode.Create);
@@ -138,8 +135,7 @@ namespace ConfigSetting
         private void ResetIOModlistCSV()
         {
             string IOcsv, src;
-            String targetDir = String.Empty;
-            targetDir = Context.Parameters["targetdir"];
+            String targetDir = Context.Parameters["targetdir"];
             src = targetDir + "tempFile";
             IOcsv = targetDir + IOModlist;
             FileStream fs = new FileStream(src, FileMode.Create);
